@@ -50,7 +50,7 @@ namespace FredCK.EvdeLio {
 				if(i!=0 && i%colums==0){
 					sb.Append("</tr><tr>");
 				}
-				sb.Append("\t\t<td><img src='../../"+FacePath+"/"+Files[i].Substring(Files[i].LastIndexOf("\\")+1)+"' onclick='InsertSmiley(this);'></td>");
+				sb.Append("\t\t<td><img src='../../"+FacePath+"/"+Files[i].Substring(Files[i].LastIndexOf(Path.DirectorySeparatorChar)+1)+"' onclick='InsertSmiley(this);'></td>");
 
 			}
 			
