@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 // The dialogs as a browser uses them, on the site that ./start.sh serves.
@@ -13,55 +14,55 @@ public class SiteTests
     static readonly string month = "upload/" + DateTime.Now.ToString("yyyyMM") + "/";
 
     // Gets the page, then posts its form back with its hidden fields and button, the given fields and a file.
-    static string PostBack(string page, string fileField, string fileName, byte[] file, params string[] fields)
+    static async Task<string> PostBack(string page, string fileField, string fileName, byte[] file, params string[] fields)
     {
         var form = new MultipartFormDataContent();
-        foreach (Match input in Regex.Matches(client.GetStringAsync(page).Result, "type=\"(?:hidden|submit)\" name=\"([^\"]*)\"[^>]*value=\"([^\"]*)\""))
+        foreach (Match input in Regex.Matches(await client.GetStringAsync(page), "type=\"(?:hidden|submit)\" name=\"([^\"]*)\"[^>]*value=\"([^\"]*)\""))
             form.Add(new StringContent(input.Groups[2].Value), input.Groups[1].Value);
         for (int i = 0; i < fields.Length; i += 2)
             form.Add(new StringContent(fields[i + 1]), fields[i]);
         form.Add(new ByteArrayContent(file), fileField, fileName);
-        return client.PostAsync(page, form).Result.Content.ReadAsStringAsync().Result;
+        return await (await client.PostAsync(page, form)).Content.ReadAsStringAsync();
     }
 
     [Fact]
-    public void FaceDlgShowsEachFace()
+    public async Task FaceDlgShowsEachFace()
     {
-        var cells = Regex.Matches(client.GetStringAsync("FaceDlg.aspx").Result, "<td><img src='([^']*)' onclick='InsertSmiley\\(this\\);'>");
+        var cells = Regex.Matches(await client.GetStringAsync("FaceDlg.aspx"), "<td><img src='([^']*)' onclick='InsertSmiley\\(this\\);'>");
 
         Assert.Equal(Directory.GetFiles(Web + "face").Select(f => "../../face/" + Path.GetFileName(f)).OrderBy(s => s),
             cells.Cast<Match>().Select(m => m.Groups[1].Value).OrderBy(s => s));
     }
 
     [Fact]
-    public void ImageUploaderSavesImagesOnly()
+    public async Task ImageUploaderSavesImagesOnly()
     {
         byte[] png = { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 1 };
-        string reply = PostBack("ImageUploader.aspx", "filePhoto", "cat.png", png, "txtCaption", "A cat");
+        string reply = await PostBack("ImageUploader.aspx", "filePhoto", "cat.png", png, "txtCaption", "A cat");
         Match img = Regex.Match(reply, "InsertHtml\\( '<img alt=\"A cat\" src=\"/(" + month + "img/[0-9a-f-]{36}\\.png)\">' \\)");
 
         Assert.True(img.Success, reply);
         Assert.Equal(png, File.ReadAllBytes(Web + img.Groups[1].Value));
 
         int saved = Directory.GetFiles(Web + month + "img").Length;
-        reply = PostBack("ImageUploader.aspx", "filePhoto", "notes.txt", png, "txtCaption", "notes");
+        reply = await PostBack("ImageUploader.aspx", "filePhoto", "notes.txt", png, "txtCaption", "notes");
 
         Assert.StartsWith("<script language='javascript'>window.returnValue = null;window.close();</script>", reply);
         Assert.Equal(saved, Directory.GetFiles(Web + month + "img").Length);
     }
 
     [Fact]
-    public void FlashUploaderSavesSwfOnly()
+    public async Task FlashUploaderSavesSwfOnly()
     {
         byte[] swf = { 0x46, 0x57, 0x53, 9, 0 };
-        string reply = PostBack("FlashUploader.aspx", "fileFlash", "movie.swf", swf, "txtWidth", "320", "txtHeight", "240");
+        string reply = await PostBack("FlashUploader.aspx", "fileFlash", "movie.swf", swf, "txtWidth", "320", "txtHeight", "240");
         Match embed = Regex.Match(reply, "InsertHtml\\( '<embed src=\"/(" + month + "swf/[0-9a-f-]{36}\\.swf)\" width=\"320\" height=\"240\" ");
 
         Assert.True(embed.Success, reply);
         Assert.Equal(swf, File.ReadAllBytes(Web + embed.Groups[1].Value));
 
         int saved = Directory.GetFiles(Web + month + "swf").Length;
-        PostBack("FlashUploader.aspx", "fileFlash", "movie.txt", swf, "txtWidth", "320", "txtHeight", "240");
+        await PostBack("FlashUploader.aspx", "fileFlash", "movie.txt", swf, "txtWidth", "320", "txtHeight", "240");
 
         Assert.Equal(saved, Directory.GetFiles(Web + month + "swf").Length);
     }
