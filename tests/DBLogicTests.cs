@@ -15,7 +15,7 @@ public class DBLogicTests
     {
         string db = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FileDB.sdf");
         File.Delete(db);
-        Process.Start("sh", "-c \"sqlite3 " + db + " < " + SiteTests.Web + "App_Data/FileDB.sql\"").WaitForExit();
+        Process.Start("sh", "-c \"sqlite3 '" + db + "' < '" + SiteTests.Web + "App_Data/FileDB.sql'\"").WaitForExit();
     }
 
     static Guid Save(string folderPath, string name, byte[] content)
