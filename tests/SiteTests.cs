@@ -62,8 +62,9 @@ public class SiteTests
         Assert.Equal(swf, File.ReadAllBytes(Web + embed.Groups[1].Value));
 
         int saved = Directory.GetFiles(Web + month + "swf").Length;
-        await PostBack("FlashUploader.aspx", "fileFlash", "movie.txt", swf, "txtWidth", "320", "txtHeight", "240");
+        reply = await PostBack("FlashUploader.aspx", "fileFlash", "movie.txt", swf, "txtWidth", "320", "txtHeight", "240");
 
+        Assert.StartsWith("<script language='javascript'>window.returnValue = null;window.close();</script>", reply);
         Assert.Equal(saved, Directory.GetFiles(Web + month + "swf").Length);
     }
 }

@@ -45,6 +45,9 @@ namespace FredCK.EvdeLio {
 						System.IO.Directory.CreateDirectory(Server.MapPath("/" + sHostUrl + sPhotoPath + "swf/"));
 					}
 					fileFlash.SaveAs(Server.MapPath("/" + sHostUrl + sPhotoPath + "swf/" + saveFileName));
+				} else {
+					returnNull();
+					return;
 				}
 			} catch (Exception) {
 
