@@ -26,6 +26,8 @@ public class SystemError1
         }
     }   
 
+    // One writer at a time: a second open of the log while it is written fails with a sharing violation.
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
     public static void CreateErrorLog(string message)
     {
         if (System.IO.File.Exists(m_fileName))
