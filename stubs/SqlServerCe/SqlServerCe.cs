@@ -109,6 +109,7 @@ namespace System.Data.SqlServerCe
         }
     }
 
+    // LINQ to SQL finds the reader type by this name in the provider's assembly, so it can't be Sqlite's own.
     public class SqlCeDataReader : DbDataReader
     {
         readonly SqliteDataReader r;
