@@ -12,6 +12,8 @@ public class SiteTests
     public static readonly string Web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../web/"));
     static readonly HttpClient client = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:8080/editor/dialog/") };
     static readonly string month = "upload/" + DateTime.Now.ToString("yyyyMM") + "/";
+    // What an uploader writes when it saves nothing.
+    const string ReturnNull = "<script language='javascript'>window.returnValue = null;window.close();</script>";
 
     // Gets the page, then posts its form back with its hidden fields and button, the given fields and a file.
     static async Task<string> PostBack(string page, string fileField, string fileName, byte[] file, params string[] fields)
@@ -47,7 +49,7 @@ public class SiteTests
         int saved = Directory.GetFiles(Web + month + "img").Length;
         reply = await PostBack("ImageUploader.aspx", "filePhoto", "notes.txt", png, "txtCaption", "notes");
 
-        Assert.StartsWith("<script language='javascript'>window.returnValue = null;window.close();</script>", reply);
+        Assert.StartsWith(ReturnNull, reply);
         Assert.Equal(saved, Directory.GetFiles(Web + month + "img").Length);
     }
 
@@ -64,7 +66,7 @@ public class SiteTests
         int saved = Directory.GetFiles(Web + month + "swf").Length;
         reply = await PostBack("FlashUploader.aspx", "fileFlash", "movie.txt", swf, "txtWidth", "320", "txtHeight", "240");
 
-        Assert.StartsWith("<script language='javascript'>window.returnValue = null;window.close();</script>", reply);
+        Assert.StartsWith(ReturnNull, reply);
         Assert.Equal(saved, Directory.GetFiles(Web + month + "swf").Length);
     }
 }
