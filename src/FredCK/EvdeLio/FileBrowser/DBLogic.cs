@@ -31,22 +31,22 @@ namespace FredCK.EvdeLio.FileBrowser
                 file.FileID = Guid.NewGuid();
 
                 // Ensure the folder exist:
-                Folders fonder = db.Folders.SingleOrDefault(f => f.FolderPath == file.FolderPath);
+                Folders folder = db.Folders.SingleOrDefault(f => f.FolderPath == file.FolderPath);
 
                 // The folder is submitted first so its generated FolderID exists before the file
                 // is linked to it.
-                if (fonder == null)
+                if (folder == null)
                 {
                     //Create the new folder
-                    Folders newfonder = new Folders();
-                    newfonder.FolderPath = file.FolderPath;
-                    db.Folders.InsertOnSubmit(newfonder);
+                    Folders newFolder = new Folders();
+                    newFolder.FolderPath = file.FolderPath;
+                    db.Folders.InsertOnSubmit(newFolder);
                     db.SubmitChanges();
-                    fonder = newfonder;
+                    folder = newFolder;
                 }
 
                 // Link the file to its folder
-                file.FolderID = fonder.FolderID;
+                file.FolderID = folder.FolderID;
                 db.Files.InsertOnSubmit(file);
 
                 db.SubmitChanges();
@@ -65,13 +65,13 @@ namespace FredCK.EvdeLio.FileBrowser
 
             using (DBFileDataContext db = new DBFileDataContext(conn))
             {
-                Folders fonder = db.Folders.FirstOrDefault(f => f.FolderPath == path);
+                Folders folder = db.Folders.FirstOrDefault(f => f.FolderPath == path);
 
-                if (fonder != null)
+                if (folder != null)
                 {
                     // The projection leaves out the file content, so the returned Files carry only
                     // metadata.
-                    var c = db.Files.Where(f => f.FolderID == fonder.FolderID)
+                    var items = db.Files.Where(f => f.FolderID == folder.FolderID)
                         .Select(f => new
                         {
                             FileID = f.FileID,
@@ -83,7 +83,7 @@ namespace FredCK.EvdeLio.FileBrowser
 
                     List<Files> fs = new List<Files>();
 
-                    foreach (var item in c)
+                    foreach (var item in items)
                     {
                         Files f = new Files()
                         {
