@@ -32,11 +32,11 @@ public class SystemError1
     {
         if (System.IO.File.Exists(m_fileName))
         {
-            System.IO.FileInfo fileInfo1 = new System.IO.FileInfo(m_fileName);
+            System.IO.FileInfo fileInfo = new System.IO.FileInfo(m_fileName);
             // Past 200,000 bytes the log is deleted, so the branch below recreates it empty.
-            if (fileInfo1.Length > 200 * 1000)
+            if (fileInfo.Length > 200 * 1000)
             {
-                fileInfo1.Delete();
+                fileInfo.Delete();
             }
         }
         if (System.IO.File.Exists(m_fileName))
