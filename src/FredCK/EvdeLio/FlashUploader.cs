@@ -33,7 +33,7 @@ namespace FredCK.EvdeLio {
 
 		protected void btnUpFlash_Click(object sender, EventArgs e) {
 			string saveFileName = Guid.NewGuid().ToString() + ".swf";
-			string sError;
+			string sScript;
 			
 			try {
 				if (fileFlash.FileName.ToLower().EndsWith(".swf")) {
@@ -55,19 +55,19 @@ namespace FredCK.EvdeLio {
 				return;
 			}
 			fileFlash.Dispose();
-			sError = "<script language=\"javascript\">";
-			sError += "var oEditor = window.parent.InnerDialogLoaded();";
+			sScript = "<script language=\"javascript\">";
+			sScript += "var oEditor = window.parent.InnerDialogLoaded();";
 			saveFileName = HttpUtility.HtmlEncode(saveFileName);
 			sPhotoPath = HttpUtility.HtmlEncode(sPhotoPath);
 			string sWidth = HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(txtWidth.Text));
 			string sHeight = HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(txtHeight.Text));
 
-			sError += "oEditor.FCK.InsertHtml( '<embed src=\"/" + sHostUrl + sPhotoPath + @"swf/" + saveFileName + "\" width=\"" + sWidth + "\" height=\"" + sHeight + "\" scale=\"ShowAll\" play=\"true\" loop=\"true\" menu=\"true\" wmode=\"Window\" quality=\"1\" type=\"application/x-shockwave-flash\"></embed>' ) ;window.close();";
+			sScript += "oEditor.FCK.InsertHtml( '<embed src=\"/" + sHostUrl + sPhotoPath + @"swf/" + saveFileName + "\" width=\"" + sWidth + "\" height=\"" + sHeight + "\" scale=\"ShowAll\" play=\"true\" loop=\"true\" menu=\"true\" wmode=\"Window\" quality=\"1\" type=\"application/x-shockwave-flash\"></embed>' ) ;window.close();";
 
-			sError += "</script>";
+			sScript += "</script>";
 
-			Response.Write(sError);
-			sError = "";
+			Response.Write(sScript);
+			sScript = "";
 		}
 
 	}
