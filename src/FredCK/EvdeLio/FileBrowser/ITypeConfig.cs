@@ -65,7 +65,6 @@ namespace FredCK.EvdeLio.FileBrowser
 		/// </summary>
 		string[] AllowedExtensions
 		{
-			// An empty array allows every extension.
 			get;
 			set;
 		}
@@ -75,7 +74,6 @@ namespace FredCK.EvdeLio.FileBrowser
 		/// </summary>
 		string[] DeniedExtensions
 		{
-			// Extensions rejected for this type.
 			get;
 			set;
 		}
