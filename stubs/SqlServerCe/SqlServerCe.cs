@@ -94,7 +94,7 @@ namespace System.Data.SqlServerCe
         }
 
         public override void Cancel() => c.Cancel();
-        public override void Prepare() => c.Prepare();
+        public override void Prepare() => ToSqlite().Prepare();
         protected override DbParameter CreateDbParameter() => c.CreateParameter();
         public override int ExecuteNonQuery() => ToSqlite().ExecuteNonQuery();
         public override object ExecuteScalar() => ToSqlite().ExecuteScalar();
